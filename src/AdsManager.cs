@@ -64,9 +64,8 @@ public class AdsManager : MonoBehaviour
     {
 		vip_adpass = active;
 		
-		// The permanent flag is written even when active is false, so after the next launch
-		// IsAdsRemoved reports ads as removed whatever was passed.
-		PlayerPrefs.SetInt(ADS_REMOVED_KEY, 1);
+		// The permanent flag follows what was passed, so it holds across launches.
+		PlayerPrefs.SetInt(ADS_REMOVED_KEY, active ? 1 : 0);
 		PlayerPrefs.Save();
     }
 
@@ -75,18 +74,18 @@ public class AdsManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// When ads are removed the rewarded video callback is never subscribed, so a video watched in
-	/// that state grants no lives.
+	/// The rewarded video callback is subscribed even when ads are removed, so a video watched in
+	/// that state still grants lives.
 	/// </summary>
 	void Start()
 	{
+		Chartboost.didCompleteRewardedVideo += OnCompleteRewardedVideo;
 		vip_adpass = IsAdsRemoved();
 		if (vip_adpass)
 			return;
 
 		adpass = FREE_GAME_COUNT_IF_APP_LAUNCH;
 		
-		Chartboost.didCompleteRewardedVideo += OnCompleteRewardedVideo;
 		Chartboost.setAutoCacheAds(true);
 		Chartboost.cacheRewardedVideo(CBLocation.Default);
 	}

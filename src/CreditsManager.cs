@@ -62,7 +62,7 @@ public class CreditsManager
 
     public bool IsUnlimited()
     {
-		return true;
+		return isUnlimited;
 	}
 
     public void TakeOne()

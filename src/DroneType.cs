@@ -1,0 +1,5 @@
+public enum DroneType
+{
+    Common,
+    Super
+}

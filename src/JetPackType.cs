@@ -1,0 +1,5 @@
+public enum JetPackType
+{
+    Common,
+    Electro
+}
