@@ -21,6 +21,13 @@ public static class Physics
     public static void Start()
     {
         Host.physicsStep += Step;
+        // What a scene load removes is no longer seen.
+        Host.sceneUnloading += () =>
+        {
+            foreach (var gone in visible)
+                gone.SendMessage("OnBecameInvisible");
+            visible.Clear();
+        };
     }
 
     private static void Step()
