@@ -35,12 +35,8 @@ public static class Program
 
         // The level screen loads the level.
         GameProgressManager.instance.LoadLevel(level);
-        Play(Aim.Top, 0.5f);
-        if (manager.tutorialPanel.gameObject.activeSelf)
-        {
-            Say("press: tutorial close");
-            manager.tutorialPanel._OnClose();
-        }
+        if (!Begin())
+            return 0;
         Say("press: Escape");
         Host.PressKey(KeyCode.Escape);
         Play(Aim.Top, 0.2f);
@@ -58,6 +54,8 @@ public static class Program
             manager._OnNextLevel();
         else
             manager._RestartGame();
+        if (!Begin())
+            return 0;
 
         PlayToEnd(Aim.Birds);
         // The player keeps falling until the lives dialog opens.
@@ -70,9 +68,8 @@ public static class Program
         quiet = false;
         Say("press: Restart");
         manager._RestartGame();
-        Play(Aim.Top, 0.5f);
-        if (manager.monetizationDialog.gameObject.activeSelf)
-            WatchVideo();
+        if (!Begin())
+            return 0;
         PlayToEnd(Aim.Off);
         Say("press: Escape");
         Host.PressKey(KeyCode.Escape);
@@ -90,6 +87,27 @@ public static class Program
         manager._ExitGame();
         Say("quit: " + Host.quitRequested);
         return 0;
+    }
+
+    /// <summary>
+    /// The start of a game: past the tutorial and the lives dialog. False when the dialog sent the
+    /// player, out of lives, to the level screen.
+    /// </summary>
+    private static bool Begin()
+    {
+        Play(Aim.Top, 0.5f);
+        if (manager.tutorialPanel.gameObject.activeSelf)
+        {
+            Say("press: tutorial close");
+            manager.tutorialPanel._OnClose();
+        }
+        Play(Aim.Top, 0.5f);
+        if (manager.monetizationDialog.gameObject.activeSelf)
+            WatchVideo();
+        if (Refresh())
+            return true;
+        Say("stop: no lives left; " + CreditsManager.instance.TimeToRespawn.TotalMinutes.ToString("F0") + " minutes to the refill");
+        return false;
     }
 
     private static void WatchVideo()

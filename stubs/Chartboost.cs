@@ -13,7 +13,7 @@ namespace ChartboostSDK
     {
         public static event Action<CBLocation, int> didCompleteRewardedVideo;
 
-        public static bool autoCacheAds { get; private set; }
+        private static bool autoCacheAds;
         public static int interstitialsShown { get; private set; }
         private static bool videoCached;
 

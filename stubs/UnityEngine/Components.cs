@@ -155,12 +155,6 @@ namespace UnityEngine
         {
             flags[name] = value;
         }
-
-        public bool GetBool(string name)
-        {
-            bool value;
-            return flags.TryGetValue(name, out value) && value;
-        }
     }
 
     public class Camera : Behaviour
