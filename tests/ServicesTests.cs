@@ -191,8 +191,6 @@ public class ServicesTests
             Assert.Equal("UkraineAndRus", Play.manager.timeText.font.name);
 
             CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-            var kept = new GameObject("Kept").AddComponent<Text>();
-            kept.font = new Font("Own");
             Play.Level(1);
             Assert.Equal("en", CityJumperLocalizationManager.instance.currentlyLanguageCode);
             Assert.Null(Play.manager.timeText.font);
