@@ -21,11 +21,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F2}, {1:F2})", x, y);
-        }
     }
 
     public struct Vector3
@@ -70,24 +65,11 @@ namespace UnityEngine
             currentVelocity = (currentVelocity - temp * omega) * decay;
             return target + (change + temp) * decay;
         }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
     }
 
     public struct Vector4
     {
         public float x, y, z, w;
-
-        public Vector4(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
     }
 
     public struct Color

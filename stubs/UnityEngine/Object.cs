@@ -44,11 +44,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static Object Instantiate(Object original)
         {
             return Host.Clone(original);
