@@ -159,14 +159,13 @@ public class FloorFactory : MonoBehaviour {
             // add bridge
             if (levelTxt.floors[currentFloor].isContainBridge) {
                 if (bridgePrefab == null) {
+                    // The floor is kept without its bridge, so the tower goes on building.
                     Debug.LogError("level txt contain bridge, but in the scene there is no bredgePrefab attached to floor factory.");
-                    // Returning here skips the label, the floors.Add and the currentFloor++, so
-                    // the next FixedUpdate retries the same floor and spawns another main floor.
-                    return;
+                } else {
+                    var bridge = bridgePrefab.Spawn();
+                    bridge.transform.parent = floor.transform;
+                    bridge.transform.localPosition = Vector2.zero;
                 }
-                var bridge = bridgePrefab.Spawn();
-                bridge.transform.parent = floor.transform;
-                bridge.transform.localPosition = Vector2.zero;
             }
         }
 

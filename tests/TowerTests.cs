@@ -49,6 +49,29 @@ public class TowerTests
     }
 
     [Fact]
+    public void AMissingBridgePrefabLeavesTheBridgeOutAndBuildsOn()
+    {
+        var bridge = Resources.Load("Level1/Bridge");
+        Resources.Add("Level1/Bridge", null);
+        try
+        {
+            Play.Level(1);
+            var factory = Play.Find<FloorFactory>();
+            // Floors 6 to 12; level 1's floor 11 has the bridge.
+            for (var i = 0; i < 7; i++)
+                factory.GenerateFloor();
+
+            var floors = Floors();
+            Assert.Null(floors.Single(f => Label(f) == "11").transform.FindChild("Bridge8(Clone)"));
+            Assert.Single(floors, f => Label(f) == "12");
+        }
+        finally
+        {
+            Resources.Add("Level1/Bridge", bridge);
+        }
+    }
+
+    [Fact]
     public void ParserReadsCommentsPositionsSpritesBridgesAndLetters()
     {
         var level = LevelFileParser.ParseLevel(new TextAsset(
