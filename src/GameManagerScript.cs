@@ -53,11 +53,15 @@ public class GameManagerScript : MonoBehaviour {
     }
 
     public void _OnMenuOpen() {
+        // A pause must not carry over into the next scene.
+        UnpauseGameLogic();
         Application.LoadLevel("MainMenuScene");
 
     }
 
     public void _OnLevelSelect() {
+        // A pause must not carry over into the next scene.
+        UnpauseGameLogic();
         Application.LoadLevel("SelectLevelScene");
     }
 

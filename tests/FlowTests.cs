@@ -132,14 +132,18 @@ public class FlowTests
 
         Play.manager._ExitGame();
         Assert.True(Host.quitRequested);
+        Play.manager._TogglePause();
         Play.manager._OnMenuOpen();
         Assert.Equal("MainMenuScene", Application.loadedLevelName);
+        Assert.Equal(1, Time.timeScale);
 
         Play.Level(1);
         Play.character.Die();
         Host.PressKey(KeyCode.Escape);
         Play.Frames(0.05f);
         Assert.Equal("SelectLevelScene", Application.loadedLevelName);
+        Assert.Equal(1, Time.timeScale);
+        Assert.False(AudioManager.instance.IsSoundsPaused);
     }
 
     [Fact]
@@ -203,8 +207,7 @@ public class FlowTests
         Play.manager.monetizationDialog._OnClose();
 
         Assert.Equal(scene, Application.loadedLevelName);
-        if (lives > 0)
-            Assert.Equal(1, Time.timeScale);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
