@@ -111,9 +111,11 @@ public class CameraScript : MonoBehaviour {
         this.transform.position = Vector3.Lerp(this.transform.position, this.targetDead, 15 * Time.deltaTime);
         yield return new WaitForSeconds(0.5f * Time.timeScale);
 
-        // The player is only killed once they have dropped below the bottom of the screen.
-        if (Camera.main.WorldToScreenPoint(this.playerTransform.position).y < 0) {
+        // The player is only killed once they have dropped below the bottom of the screen, by the
+        // first of these coroutines to get there; the death is then over for the camera.
+        if (this.isDeadAnimation && Camera.main.WorldToScreenPoint(this.playerTransform.position).y < 0) {
             this.isDeadAnimation = false;
+            this.isPlayerDead = false;
             this.playerTransform.GetComponent<CharacterScript>().Die();
         }
 
