@@ -164,7 +164,7 @@ public static class Scenes
         Add<NotificationManager>(new GameObject("NotificationManager"));
 
         var fonts = Add<FontsController>(new GameObject("FontsController"));
-        foreach (var name in new[] { "Arabic", "Chinese", "Japanese", "Korean", "UkraineAndRus" })
+        foreach (var name in new[] { "Arabic", "Chinese", "Japanese", "Korean", "UkraineAndRus", "Default" })
             Set(fonts, name, new Font(name));
     }
 

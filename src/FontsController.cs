@@ -24,6 +24,9 @@ public class FontsController : MonoBehaviour
     [SerializeField]
     private Font UkraineAndRus;
 
+    [SerializeField]
+    private Font Default;
+
     void Awake()
     {
         if (Instance != null)
@@ -37,8 +40,10 @@ public class FontsController : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
+    // The first scene gets no scene-loaded call, so its texts are set here.
     void Start()
     {
+        UpdateFont();
     }
 
     private void UpdateFont()
@@ -69,10 +74,10 @@ public class FontsController : MonoBehaviour
             case "ar":
                 font = Arabic;
                 break;
-            // Other languages return early, so after a switch to one of them the fonts of the
-            // previous language are kept.
+            // Other languages go back to the default font.
             default: 
-                return;
+                font = Default;
+                break;
         }
 
         // FindObjectsOfTypeAll also finds inactive objects and assets, prefabs included.

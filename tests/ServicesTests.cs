@@ -180,7 +180,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void TextsTakeTheFontOfTheLanguageAndOtherLanguagesKeepTheirs()
+    public void TextsTakeTheFontOfTheLanguageOrTheDefault()
     {
         var device = CultureInfo.CurrentUICulture;
         try
@@ -193,7 +193,7 @@ public class ServicesTests
             CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
             Play.Level(1);
             Assert.Equal("en", CityJumperLocalizationManager.instance.currentlyLanguageCode);
-            Assert.Null(Play.manager.timeText.font);
+            Assert.Equal("Default", Play.manager.timeText.font.name);
         }
         finally
         {
