@@ -103,9 +103,9 @@ public class AdsManager : MonoBehaviour
         // months bought with a month left ends three months from now.
         if (!String.IsNullOrEmpty(PlayerPrefs.GetString("adsVipTime")))
         {
-            var vipLsatDay = DateTime.Parse(PlayerPrefs.GetString("adsVipTime"));
-            if (vipLsatDay > now)
-                now = vipLsatDay;
+            var vipLastDay = DateTime.Parse(PlayerPrefs.GetString("adsVipTime"));
+            if (vipLastDay > now)
+                now = vipLastDay;
         }
         var finalDay = now.AddMonths(count);
         // Round-trip format, so IsAdsRemoved can parse it back with DateTime.TryParse.

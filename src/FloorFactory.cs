@@ -27,8 +27,8 @@ public class FloorFactory : MonoBehaviour {
     private float floorHeight;
     private float floorBottomOffset;
 
-    private bool IsOneBeforeHasDecore = false;
-    private bool IsTwoBeforeHasDecore = false;
+    private bool IsOneBeforeHasDecor = false;
+    private bool IsTwoBeforeHasDecor = false;
 
     // Use this for initialization
     public void Awake () {
@@ -65,7 +65,7 @@ public class FloorFactory : MonoBehaviour {
         GetFloorHeight();
 
         // calculates bottom position of windows
-        bottomYOffset = floorHeight * windowFactory.GetBottomYOfsset();
+        bottomYOffset = floorHeight * windowFactory.GetBottomYOffset();
 
         // parse level file to floor list
         levelTxt = LevelFileParser.ParseLevel(levelFile);
@@ -209,7 +209,7 @@ public class FloorFactory : MonoBehaviour {
     private void AddWindows(GameObject floorObject) {
         bool isHaveDecor = false;
 
-        if (IsOneBeforeHasDecore && IsTwoBeforeHasDecore) {
+        if (IsOneBeforeHasDecor && IsTwoBeforeHasDecor) {
             isHaveDecor = true;
         }
 
@@ -218,18 +218,18 @@ public class FloorFactory : MonoBehaviour {
             // FloorTxt allocates 5.
             var windowTxt = levelTxt.floors[currentFloor].windows[i];
             var window = windowFactory.GetWindow(windowTxt);
-            isHaveDecor = FixDecore(isHaveDecor, window);
+            isHaveDecor = FixDecor(isHaveDecor, window);
             window.transform.parent = floorObject.transform;
             window.transform.localPosition = new Vector3(windowPosition[i], bottomYOffset);
         }
         // After two decorated floors the history becomes (false, true) no matter what this floor
         // placed.
-        if (IsOneBeforeHasDecore && IsTwoBeforeHasDecore) {
-            IsTwoBeforeHasDecore = IsOneBeforeHasDecore;
-            IsOneBeforeHasDecore = false;
+        if (IsOneBeforeHasDecor && IsTwoBeforeHasDecor) {
+            IsTwoBeforeHasDecor = IsOneBeforeHasDecor;
+            IsOneBeforeHasDecor = false;
         } else {
-            IsTwoBeforeHasDecore = IsOneBeforeHasDecore;
-            IsOneBeforeHasDecore = isHaveDecor;
+            IsTwoBeforeHasDecor = IsOneBeforeHasDecor;
+            IsOneBeforeHasDecor = isHaveDecor;
         }
     }
 
@@ -237,7 +237,7 @@ public class FloorFactory : MonoBehaviour {
     /// Keeps only the first active decor item. Once isHaveDecor is true, any later active chair or
     /// plant is switched off.
     /// </summary>
-    private static bool FixDecore(bool isHaveDecor, GameObject window) {
+    private static bool FixDecor(bool isHaveDecor, GameObject window) {
         var chair = window.transform.FindChild("DecorChair");
         var plant = window.transform.FindChild("DecorPlant");
 

@@ -32,15 +32,15 @@ public class LevelFileParser {
                 if (textLine.StartsWith("WINDOWS_POSITIONS")) {
                     // Format is "WINDOWS_POSITIONS:a;b;c;d;e". Extra values are ignored, missing
                     // ones keep their defaults, and a failed parse writes 0.
-                    var positinoStr = textLine.Split(new[]{ ':' }) [1].Split(new[]{ ';' });
-                    if (windowsPositions.Length != positinoStr.Length) {
-                        Debug.Log("there should be " + windowsPositions.Length + " numbers instead of " + positinoStr.Length);
+                    var positionStrings = textLine.Split(new[]{ ':' }) [1].Split(new[]{ ';' });
+                    if (windowsPositions.Length != positionStrings.Length) {
+                        Debug.Log("there should be " + windowsPositions.Length + " numbers instead of " + positionStrings.Length);
                     }
                     // A fixed culture makes "." the decimal separator whatever the device locale
                     // is.
                     CultureInfo en = new CultureInfo("en-US");
-                    for (var j = 0; j < windowsPositions.Length && j < positinoStr.Length; j++) {
-                        float.TryParse(positinoStr[j], NumberStyles.Float, en, out windowsPositions[j]); // should be point
+                    for (var j = 0; j < windowsPositions.Length && j < positionStrings.Length; j++) {
+                        float.TryParse(positionStrings[j], NumberStyles.Float, en, out windowsPositions[j]); // should be point
                     }
                 } else {
                     string[] floorArray = textLine.Split(new[]{ ':' });

@@ -29,7 +29,7 @@ public class WindowFactory : MonoBehaviour {
         powerUpFactory = GetComponent<PowerUpFactory>();
     }
 
-    public float GetBottomYOfsset() {
+    public float GetBottomYOffset() {
         return bottomYOffset;
     }
 
@@ -37,7 +37,7 @@ public class WindowFactory : MonoBehaviour {
         var window = windowPrefab.Spawn();
         var isSimple = windowTxt.windowType == WindowType.SIMPLE;
         window.GetComponent<SpriteRenderer>().enabled = isSimple;
-        // FloorFactory.FixDecore then thins the decor out across floors.
+        // FloorFactory.FixDecor then thins the decor out across floors.
         window.transform.FindChild("DecorChair").gameObject.SetActive(isSimple && Random.Range(0, 2) == 1);
         window.transform.FindChild("DecorPlant").gameObject.SetActive(isSimple && Random.Range(0, 2) == 1);
 
