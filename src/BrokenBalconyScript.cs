@@ -37,9 +37,9 @@ public class BrokenBalconyScript : MonoBehaviour {
 		rightPart.GetComponent<Rigidbody2D> ().isKinematic = true;
 		// One random index picks both sprites, so the halves always match; rightSprites must be at
 		// least as long as leftSprites.
-		int sign = Random.Range (0, leftSprites.Length);
-		leftPart.GetComponent<SpriteRenderer>().sprite = leftSprites[sign];
-		rightPart.GetComponent<SpriteRenderer>().sprite = rightSprites[sign];
+		int spriteIndex = Random.Range (0, leftSprites.Length);
+		leftPart.GetComponent<SpriteRenderer>().sprite = leftSprites[spriteIndex];
+		rightPart.GetComponent<SpriteRenderer>().sprite = rightSprites[spriteIndex];
 		GetComponent<BoxCollider2D> ().enabled = true;
 	
 	}

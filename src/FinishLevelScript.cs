@@ -31,8 +31,8 @@ public class FinishLevelScript : MonoBehaviour {
     float cameraHeight;
     bool showNumberGrow = false;
     bool showNumberDeduct = false;
-    IndissolubleNumber num;
-    IndissolubleNumber num2;
+    IndissolubleNumber keyPointsCounter;
+    IndissolubleNumber scoreCounter;
 
     private void Awake(){
         googleAnalytics = GoogleAnalyticsV4.getInstance();
@@ -75,10 +75,10 @@ public class FinishLevelScript : MonoBehaviour {
         if (didWin)
         {
             /// Start scoring
-            num = new IndissolubleNumber(1, 1, 1);
-            num.SetTargetValue(keyPoints);
-            num2 = new IndissolubleNumber(1, keyPoints, 1);
-            num2.SetTargetValue(score);
+            keyPointsCounter = new IndissolubleNumber(1, 1, 1);
+            keyPointsCounter.SetTargetValue(keyPoints);
+            scoreCounter = new IndissolubleNumber(1, keyPoints, 1);
+            scoreCounter.SetTargetValue(score);
             showNumberGrow = true;
             showNumberDeduct = false;
 
@@ -155,11 +155,11 @@ public class FinishLevelScript : MonoBehaviour {
         }
         if (showNumberGrow)
         {
-            num.Update();
-            scoreText.text = num.IntValue.ToString();
-            statusLabel.text = "+" + (num.IntTargetValue - num.IntValue);
+            keyPointsCounter.Update();
+            scoreText.text = keyPointsCounter.IntValue.ToString();
+            statusLabel.text = "+" + (keyPointsCounter.IntTargetValue - keyPointsCounter.IntValue);
             // The first stage ends only on an exact match with the target.
-            if (num.IntValue == num.IntTargetValue)
+            if (keyPointsCounter.IntValue == keyPointsCounter.IntTargetValue)
             {
                 showNumberGrow = false;
                 showNumberDeduct = true;
@@ -169,10 +169,10 @@ public class FinishLevelScript : MonoBehaviour {
         }
         if (showNumberDeduct)
         {
-            num2.Update();
-            scoreText.text = num2.IntValue.ToString();
-            statusLabel.text = "+" + (num2.IntTargetValue - num2.IntValue);
-            if (num2.IntValue == num2.IntTargetValue)
+            scoreCounter.Update();
+            scoreText.text = scoreCounter.IntValue.ToString();
+            statusLabel.text = "+" + (scoreCounter.IntTargetValue - scoreCounter.IntValue);
+            if (scoreCounter.IntValue == scoreCounter.IntTargetValue)
             {
                 showNumberGrow = false;
                 showNumberDeduct = false;
