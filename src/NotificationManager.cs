@@ -27,7 +27,7 @@ public class NotificationManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
 
         _lang = LanguageManager.Instance;
-        // Activity reminders depend on BoutupsCount still being 0, so they must run before
+        // Activity reminders depend on LaunchCount still being 0, so they must run before
         // RateGameNotification increments it.
         RunActivityNotifications();
         RunInactivityNotifications();
@@ -36,10 +36,10 @@ public class NotificationManager : MonoBehaviour
 
     void RunActivityNotifications()
     {
-        if (BoutupsCount == 0)
+        if (LaunchCount == 0)
         {
-            SendNotification(1, 30 * 60, _lang.GetTextValue("Notification.Activity30min.Title"), _lang.GetTextValue("Notification.Activity30min.Description"), new Color32(255, 68, 68, 255));
-            SendNotification(2, 43200, _lang.GetTextValue("Notification.Activity12hours.Title"), _lang.GetTextValue("Notification.Activity12hours.Description"), new Color32(255, 68, 68, 255));
+            SendNotification((int)NotificationType.Activity30min, 30 * 60, _lang.GetTextValue("Notification.Activity30min.Title"), _lang.GetTextValue("Notification.Activity30min.Description"), new Color32(255, 68, 68, 255));
+            SendNotification((int)NotificationType.Activity12hours, 43200, _lang.GetTextValue("Notification.Activity12hours.Title"), _lang.GetTextValue("Notification.Activity12hours.Description"), new Color32(255, 68, 68, 255));
         }
     }
 
@@ -47,23 +47,23 @@ public class NotificationManager : MonoBehaviour
     {
         // Cancelling first keeps a single pending reminder under id 10, pushing it a full 24 hours
         // past the latest launch.
-        CancelNotification(10);
-        SendNotification(10, 86400, _lang.GetTextValue("Notification.Inactivity24hours.Title"), _lang.GetTextValue("Notification.Inactivity24hours.Description"), new Color32(255, 68, 68, 255));
+        CancelNotification((int)NotificationType.Inactivity24hours);
+        SendNotification((int)NotificationType.Inactivity24hours, 86400, _lang.GetTextValue("Notification.Inactivity24hours.Title"), _lang.GetTextValue("Notification.Inactivity24hours.Description"), new Color32(255, 68, 68, 255));
     }
 
     public void RunRecurringNotifications()
     {
         // Same cancel-then-send pattern: calling this again restarts the 2.5-hour (9000 s)
         // countdown.
-        CancelNotification(100);
-        SendNotification(100, 9000, _lang.GetTextValue("Notification.Recurring2_5hours.Title"), _lang.GetTextValue("Notification.Recurring2_5hours.Description"), new Color32(255, 68, 68, 255));
+        CancelNotification((int)NotificationType.Recurring2_5hours);
+        SendNotification((int)NotificationType.Recurring2_5hours, 9000, _lang.GetTextValue("Notification.Recurring2_5hours.Title"), _lang.GetTextValue("Notification.Recurring2_5hours.Description"), new Color32(255, 68, 68, 255));
     }
 
     private void RateGameNotification()
     {
         // Counts launches; the rate reminder fires once, ten seconds after the third launch.
-        BoutupsCount++;
-        if (BoutupsCount == 3)
+        LaunchCount++;
+        if (LaunchCount == 3)
         {
             SendNotification(1000, 10, "http://play.google.com/store/apps/details?id=evvodor.cityjumper", 
                 _lang.GetTextValue("Notification.RateGame.Title"), 
@@ -74,12 +74,12 @@ public class NotificationManager : MonoBehaviour
     /// <summary>
     /// Persisted launch counter, saved on every write; reads 0 when the key is absent.
     /// </summary>
-    public int BoutupsCount { get { return PlayerPrefs.HasKey("BoutupsCount") ? PlayerPrefs.GetInt("BoutupsCount") : 0; } set { PlayerPrefs.SetInt("BoutupsCount", value); PlayerPrefs.Save(); } }
+    public int LaunchCount { get { return PlayerPrefs.HasKey("BoutupsCount") ? PlayerPrefs.GetInt("BoutupsCount") : 0; } set { PlayerPrefs.SetInt("BoutupsCount", value); PlayerPrefs.Save(); } }
     /// <summary>
     /// The setter ignores the assigned value and always stores the current time; the getter falls
     /// back to now when nothing is stored.
     /// </summary>
-    public DateTime LastLunch { get { return PlayerPrefs.HasKey("LastLunch") ? DateTime.FromBinary(System.Convert.ToInt64(PlayerPrefs.GetString("LastLunch"))) : DateTime.Now; } set { PlayerPrefs.SetString("LastLunch", (DateTime.Now.ToBinary()).ToString()); } }
+    public DateTime LastLaunch { get { return PlayerPrefs.HasKey("LastLunch") ? DateTime.FromBinary(System.Convert.ToInt64(PlayerPrefs.GetString("LastLunch"))) : DateTime.Now; } set { PlayerPrefs.SetString("LastLunch", DateTime.Now.ToBinary().ToString()); } }
 
     public void ProcessNotification()
     {
@@ -110,7 +110,7 @@ public class NotificationManager : MonoBehaviour
     /// </summary>
     public void StartFromNotification(string id)
     {
-        _activeNotification = (NotificationType)(int.Parse(id));
+        _activeNotification = (NotificationType)int.Parse(id);
     }
 
     /// <summary>
