@@ -127,8 +127,7 @@ public class AdsManager : MonoBehaviour
     public bool CanShowVideo()
     {
         // The SDK must already have a video cached, or nothing else here matters.
-        var canShow = Chartboost.hasRewardedVideo(CBLocation.Default);
-        if (!canShow)
+        if (!Chartboost.hasRewardedVideo(CBLocation.Default))
             return false;
 
         if (!PlayerPrefs.HasKey(LAST_TIME_SHOW_ARG))

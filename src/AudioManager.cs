@@ -149,7 +149,7 @@ public class AudioManager : MonoBehaviour
             {
                 TurnSound(true);
             }
-            return PlayerPrefs.GetInt(SoundVolume) == 1 ? true : false;
+            return PlayerPrefs.GetInt(SoundVolume) == 1;
         }
     }
 
@@ -161,7 +161,7 @@ public class AudioManager : MonoBehaviour
             {
                 TurnMusic(true);
             }
-            return PlayerPrefs.GetInt(MusicVolume) == 1 ? true : false;
+            return PlayerPrefs.GetInt(MusicVolume) == 1;
         }
     }
 

@@ -30,7 +30,7 @@ public class CameraScript : MonoBehaviour {
 
 		cloudSprite.sprite = PrefabsLoader.GetSprite ("clouds");
 
-		var cloudSpriteSize = this.cloudSprite.GetComponent<SpriteRenderer>().sprite.bounds.size;
+		var cloudSpriteSize = this.cloudSprite.sprite.bounds.size;
         // The scale is worked out from how much larger the sprite is than the screen; a sprite the
         // same size as the screen would divide by zero.
         var xScale = screenWidth / (cloudSpriteSize.x - screenWidth);
@@ -89,11 +89,10 @@ public class CameraScript : MonoBehaviour {
         }
     }
     private void SmoothFollow () {
-        Transform objTransform = playerTransform;
         Camera camera = Camera.main;
-        if (objTransform) {
-            var point = camera.WorldToViewportPoint(objTransform.position);
-            var delta = objTransform.position - camera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, point.z));
+        if (playerTransform) {
+            var point = camera.WorldToViewportPoint(playerTransform.position);
+            var delta = playerTransform.position - camera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, point.z));
             var destination = this.transform.position + delta;
             // Keeps the camera centred horizontally.
             destination.x = 0;

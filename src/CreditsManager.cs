@@ -154,8 +154,7 @@ public class CreditsManager
             var respawnDT = DateTime.FromBinary(respawnDate);
 
             // Becomes negative once the refill time has passed.
-            var span = respawnDT.Subtract(now);
-            return span;
+            return respawnDT.Subtract(now);
         }
     }
     

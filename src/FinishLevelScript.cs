@@ -70,7 +70,7 @@ public class FinishLevelScript : MonoBehaviour {
         labelText.text = SmartLocalization.LanguageManager.Instance.GetTextValue( didWin ? "Gameover.WinTitle" : "Gameover.LoseTitle");
 
         statusLabel.gameObject.SetActive(false);
-        ScoreLabel.gameObject.SetActive(false);
+        ScoreLabel.SetActive(false);
         TimeLabel.SetActive(false);
         if (didWin)
         {
@@ -83,7 +83,7 @@ public class FinishLevelScript : MonoBehaviour {
             showNumberDeduct = false;
 
             statusLabel.gameObject.SetActive(true);
-            ScoreLabel.gameObject.SetActive(true);
+            ScoreLabel.SetActive(true);
             statusLabel.text = "+" + keyPoints;
         }
         else

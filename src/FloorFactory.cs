@@ -151,7 +151,7 @@ public class FloorFactory : MonoBehaviour {
             // A floor is last in its sequence when the next floor uses a different sprite or it is
             // the top parsed floor. The devider sprite is only shown on such floors.
             var isLastFloorInSequence = currentFloor == levelTxt.floors.Count - 1 ||
-                !(levelTxt.floors[currentFloor].floorSpriteIndex == levelTxt.floors[currentFloor + 1].floorSpriteIndex);
+                levelTxt.floors[currentFloor].floorSpriteIndex != levelTxt.floors[currentFloor + 1].floorSpriteIndex;
 
             floor.GetComponent<FloorPoolScript>().Init(levelTxt.floors[currentFloor].floorSpriteIndex, isLastFloorInSequence);
             AddWindows(floor);

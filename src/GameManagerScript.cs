@@ -191,12 +191,9 @@ public class GameManagerScript : MonoBehaviour {
         // shows as 2:05.
         timeSinceStartup += Time.deltaTime;
 
-        float seconds = timeSinceStartup;
-        int minutes = Mathf.FloorToInt(seconds / 60F);
-        int secondsL = Mathf.FloorToInt(seconds - minutes * 60);
-        string niceTime = string.Format("{0:0}:{1:00}", minutes, secondsL);
-
-        timeText.text = niceTime;
+        int minutes = Mathf.FloorToInt(timeSinceStartup / 60F);
+        int seconds = Mathf.FloorToInt(timeSinceStartup - minutes * 60);
+        timeText.text = string.Format("{0:0}:{1:00}", minutes, seconds);
     }
 
     public void OnKeyGet() {

@@ -23,10 +23,9 @@ public class LevelFileParser {
 
             var lastIndex = 0;
             for (var i = 0; i < levelString.Length; i++) {
-                var floor = levelString[i];
-                var textLine = floor.Trim(new[]{ ' ' });
+                var textLine = levelString[i].Trim(new[]{ ' ' });
 
-                if (textLine.StartsWith(("//")) || textLine.Length == 0) {
+                if (textLine.StartsWith("//") || textLine.Length == 0) {
                     continue;
                 }
                 if (textLine.StartsWith("WINDOWS_POSITIONS")) {
@@ -49,7 +48,7 @@ public class LevelFileParser {
                         // if we should use last used spriteIndex
                         var indexOfBracket = floorArray[0].IndexOf('[') + 1;
                         if (indexOfBracket != 0) {
-                            lastIndex = (int) (Char.GetNumericValue(floorArray[0][indexOfBracket]));
+                            lastIndex = (int) Char.GetNumericValue(floorArray[0][indexOfBracket]);
                         }
                         // building number of bridge
                         isContainBridge = floorArray[0].Contains("-B");
@@ -160,7 +159,6 @@ public class LevelFileParser {
         // split by lines
         var lines = stringToParse.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
 
-        var parsed = new LevelTxt(lines);
-        return parsed;
+        return new LevelTxt(lines);
     }
 }
