@@ -55,7 +55,7 @@ public class AdsManager : MonoBehaviour
 
 		// Sets one free turn for the next call, which is what makes ads appear at most every other
 		// call.
-		adpass++;
+		adpass += FREE_GAME_COUNT_IF_ADS_SHOWED;
 
 		ShowAds();
     }
