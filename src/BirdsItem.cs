@@ -13,13 +13,13 @@ public class BirdsItem : MonoBehaviour
 		foreach(GameObject item in this.birds)
 			item.SetActive (false);
 
-		int defaultColorId = BirdsColorLogic.instance.RandomColorId;
+		int colorId = BirdsColorLogic.instance.RandomColorId;
 		// Clamp keeps the index within the first three birds, so id 1 picks index 0 and anything
 		// above 3 picks index 2.
-		GameObject defaultColor = this.birds[Mathf.Clamp( defaultColorId - 1, 0, 2)];
+		GameObject bird = this.birds[Mathf.Clamp( colorId - 1, 0, 2)];
 
-		if(defaultColor != null)
-			defaultColor.SetActive (true);
+		if(bird != null)
+			bird.SetActive (true);
 
 	}
 
